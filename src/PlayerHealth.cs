@@ -31,8 +31,8 @@ public class PlayerHealth : MonoBehaviour
     {
         if(collision.gameObject.layer == LayerMask.NameToLayer("Enemy"))
         {
-            healthBar.SetHealth(health);
             health -= Data.entityCollsionDmg;
+            healthBar.SetHealth(health);
         }
     }
 
