@@ -73,7 +73,7 @@ public class World
         w.hitbox = hitbox.AddComponent<Collider2D>();
         w.hitbox.radius = 0.4f;
         var gun = new GameObject("Gun");
-        gun.transform.parent = w.gun = player.transform;
+        gun.transform.parent = player.transform;
         gun.AddComponent<GunController>().anims = anims;
         w.gun = gun.transform;
         w.movement.Data = w.overheat.Data = shoot.Data = w.health.Data = w.playerData;

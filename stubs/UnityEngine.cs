@@ -376,10 +376,10 @@ namespace UnityEngine
 
         static void Touch(Collider2D self, Collider2D other)
         {
-            object message = self.isTrigger || other.isTrigger ? other : new Collision2D { gameObject = other.body?.gameObject ?? other.gameObject };
-            var name = message is Collider2D ? "OnTriggerEnter2D" : "OnCollisionEnter2D";
+            var trigger = self.isTrigger || other.isTrigger;
+            object message = trigger ? other : new Collision2D { gameObject = other.body?.gameObject ?? other.gameObject };
             foreach (var target in new[] { self.gameObject, self.body?.gameObject }.Where(o => o != null).Distinct())
-                Scene.Broadcast(target, name, message);
+                Scene.Broadcast(target, trigger ? "OnTriggerEnter2D" : "OnCollisionEnter2D", message);
         }
     }
 
