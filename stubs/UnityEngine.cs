@@ -129,7 +129,7 @@ namespace UnityEngine
         public static void Step()
         {
             Time.time = ++frame * Time.deltaTime;
-            var live = objects.Where(o => o.active).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+            var live = Live<MonoBehaviour>().ToList();
             foreach (var b in live.Where(b => !b.awake))
             {
                 b.awake = true;
@@ -154,6 +154,9 @@ namespace UnityEngine
             doomed.Clear();
             Input.keys.Clear();
         }
+
+        /// <summary>The components of that type on the objects that are active in the scene.</summary>
+        internal static IEnumerable<T> Live<T>() => objects.Where(o => o.active).SelectMany(o => o.components.OfType<T>());
 
         /// <summary>Calls the target's method of that name, private or not, as the engine's messages do.</summary>
         public static object Send(object target, string message, params object[] args)
@@ -328,7 +331,7 @@ namespace UnityEngine
         internal static HashSet<(Collider2D, Collider2D)> touching = new();
 
         static IEnumerable<Collider2D> Colliders(int layerMask) =>
-            Scene.objects.Where(o => o.active && (layerMask >> o.layer & 1) != 0).SelectMany(o => o.components.OfType<Collider2D>());
+            Scene.Live<Collider2D>().Where(c => (layerMask >> c.gameObject.layer & 1) != 0);
 
         /// <summary>The nearest circle that the segment from origin meets.</summary>
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
@@ -357,15 +360,15 @@ namespace UnityEngine
         /// <summary>Moves the bodies, then tells the colliders of different bodies that begin to overlap.</summary>
         internal static void Step()
         {
-            foreach (var body in Scene.objects.Where(o => o.active).SelectMany(o => o.components.OfType<Rigidbody2D>()).ToList())
+            foreach (var body in Scene.Live<Rigidbody2D>().ToList())
                 body.Step(Time.deltaTime);
-            var all = Colliders(-1).ToList();
+            var all = Colliders(-1).Select(c => (collider: c, body: c.body)).ToList();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (var i = 0; i < all.Count; i++)
                 for (var j = i + 1; j < all.Count; j++)
                 {
-                    Collider2D a = all[i], b = all[j];
-                    if (a.body == b.body || Vector2.Distance(a.transform.position, b.transform.position) >= a.radius + b.radius) continue;
+                    Collider2D a = all[i].collider, b = all[j].collider;
+                    if (all[i].body == all[j].body || Vector2.Distance(a.transform.position, b.transform.position) >= a.radius + b.radius) continue;
                     now.Add((a, b));
                     if (touching.Contains((a, b))) continue;
                     Touch(a, b);
