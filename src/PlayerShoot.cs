@@ -72,6 +72,8 @@ public class PlayerShoot : MonoBehaviour
                 CinemachineControl.Instance.ShakeCam(0.5f, 0.1f);
                 overheat.AddHeat(Data.shootCost);
                 shootBufferTimer = Data.shootBuffferTime;
+                // Uses up the buffered press, so a single click gives only one shot.
+                LastOnShootKeyPressed = 0;
             }
             else
             {

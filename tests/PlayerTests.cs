@@ -130,6 +130,10 @@ public class PlayerTests : SceneTests
         Assert.Single(Bullets("Player"));
         Run(3);
         Assert.Empty(Bullets("Player"));
+        w.playerData.shootBuffferTime = 0.05f;
+        Press(KeyCode.Mouse0, 10);
+        Assert.Single(Bullets("Player"));
+        Assert.Equal("4", w.ammo.text);
     }
 
     [Fact]
