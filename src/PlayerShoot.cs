@@ -94,7 +94,7 @@ public class PlayerShoot : MonoBehaviour
 
     private void Shoot()
     {
-        Vector2 dir = GetMouseToDashDir();
+        Vector2 dir = GetMouseToShootDir();
         float angle = Vector2.SignedAngle(Vector2.right, dir);
         // The player's spread is ±2 degrees, much tighter than the enemy's ±10.
         float rand = Random.Range(-2f, 2f);
@@ -156,7 +156,7 @@ public class PlayerShoot : MonoBehaviour
 
     }
 
-    private Vector2 GetMouseToDashDir()
+    private Vector2 GetMouseToShootDir()
     {
         return MouseToPlayerDistance();
     }
