@@ -193,7 +193,7 @@ public class EnemyContoller : MonoBehaviour
         // bullet faces its flight direction.
         float rand = Random.Range(-10f, 10f);
         Vector3 offset = dir.normalized*Data.fireOffset;
-        // The -90 suggests the bullet sprite points along local +y.
+        // The bullet sprite points along local +y, so the -90 turns it to face dir.
         Rigidbody2D newBullet = Instantiate(bullet, transform.position+ offset , Quaternion.Euler(0, 0, angle-90+rand));
         dir = PlayerShoot.rotate(dir, rand);
         newBullet.velocity = Data.bulletSpeed * dir.normalized;
@@ -217,10 +217,10 @@ public class EnemyContoller : MonoBehaviour
         // tag has a Bullet component.
         if (collision.tag == "Player")
         {
-            var enemybullet = collision.GetComponent<Bullet>();
-            health -= enemybullet.damage;
+            var playerBullet = collision.GetComponent<Bullet>();
+            health -= playerBullet.damage;
             // Knocks the enemy back along the bullet's travel direction with an impulse of 2.
-            body.AddForce(enemybullet.body.velocity.normalized*2, ForceMode2D.Impulse);
+            body.AddForce(playerBullet.body.velocity.normalized*2, ForceMode2D.Impulse);
         }
     }
 
