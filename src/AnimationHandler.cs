@@ -125,7 +125,7 @@ public class AnimationHandler : MonoBehaviour
     {
         Vector3 mouseScreenPosition =  new Vector2(Input.mousePosition.x, Input.mousePosition.y);
         mouseScreenPosition = Camera.main.ScreenToWorldPoint(mouseScreenPosition);
-        return (Vector2)(mouseScreenPosition - transform.position);
+        return mouseScreenPosition - transform.position;
     }
 
     /// <summary>
